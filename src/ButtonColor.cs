@@ -1,0 +1,26 @@
+/*
+ * Makes a copy of a material at wake-up and sets its `_Color` property to green every frame.
+ */
+using UnityEngine;
+
+public class ButtonColor : MonoBehaviour
+{
+    Material m_mat;
+
+    private void Awake()
+    {
+        m_mat = GetComponent<Material>();
+        m_mat = new Material(m_mat);
+    }
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        GetComponent<Material>().SetColor("_Color", Color.green);
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class SettingsMenu : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        Time.timeScale = 0.0f;
+
+        Debug.Log("ts = 0 (from settings)");
+    }
+
+    void OnDisable()
+    {
+        if (!MenuManager.m_instance.m_pauseMenu.activeInHierarchy)
+        {
+            Time.timeScale = 1.0f;
+
+            Debug.Log("ts = 1 (from settings)");
+        }
+    }
+}
