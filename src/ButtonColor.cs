@@ -9,7 +9,7 @@ public class ButtonColor : MonoBehaviour
 
     private void Awake()
     {
-        m_mat = GetComponent<Material>();
+        m_mat = GetComponent<Renderer>().material;
         m_mat = new Material(m_mat);
     }
     // Start is called before the first frame update
@@ -21,6 +21,6 @@ public class ButtonColor : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        GetComponent<Material>().SetColor("_Color", Color.green);
+        GetComponent<Renderer>().material.SetColor("_Color", Color.green);
     }
 }
