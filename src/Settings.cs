@@ -60,6 +60,7 @@ public class Settings : MonoBehaviour
         UpdateResolutionText();
         SetResolution();
         SetBloom();
+        Apply();
     }
 
     void OnEnable()
