@@ -205,10 +205,9 @@ public static class Program
         {
             GameObject go = Make(label, menu);
             go.AddComponent<Text>().text = label;
+            Button uiButton = go.AddComponent<Button>();
             if (click != null)
-                go.AddComponent<Button>().onClick.AddListener(click);
-            else
-                go.AddComponent<Button>();
+                uiButton.onClick.AddListener(click);
             GameButton button = go.AddComponent<GameButton>();
             if (first == null)
             {

@@ -52,6 +52,17 @@ public abstract class GameTest : IDisposable
         Field(target, field).SetValue(target, value);
     }
 
+    // SteamScript's own record of an achievement.
+    protected static bool Achieved(SteamScript.Achievement id)
+    {
+        foreach (object a in Get<Array>(SteamScript.m_instance, "m_Achievements"))
+        {
+            if (Get<SteamScript.Achievement>(a, "m_eAchievementID") == id)
+                return Get<bool>(a, "m_bAchieved");
+        }
+        return false;
+    }
+
     static FieldInfo Field(object target, string field)
     {
         return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);

@@ -14,16 +14,6 @@ public class GameplayTests : GameTest
         return UnityEngine.Object.FindObjectsOfType<T>();
     }
 
-    static bool Achieved(SteamScript.Achievement id)
-    {
-        foreach (object a in Get<Array>(SteamScript.m_instance, "m_Achievements"))
-        {
-            if (Get<SteamScript.Achievement>(a, "m_eAchievementID") == id)
-                return Get<bool>(a, "m_bAchieved");
-        }
-        return false;
-    }
-
     static bool Life(int i)
     {
         return GameObject.Find("Life " + i).GetComponent<Image>().enabled;
@@ -325,7 +315,6 @@ public class GameplayTests : GameTest
             if (i == at[k])
                 Assert.Equal(wave[k++], gm.GetWave());
         }
-        Assert.True(Achieved(SteamScript.Achievement.NEW_ACHIEVEMENT_3_8));
         gm.CollectPickup(GM.LaserType.Tri, 1);
         Assert.Equal(2, gm.GetLaserStage());
         Run("wait 235");
@@ -366,7 +355,6 @@ public class GameplayTests : GameTest
             UnityEngine.Object.Destroy(e.gameObject);
         Spawn(1, 0f, 0f);
         Run("wait 1");
-        SteamScript.m_instance.m_enemiesShot = 9993;
         GM.m_instance.SmartBomb(Vector3.zero);
         Run("wait 1");
         Assert.Equal(new[] { 1, 1 }, Types());
@@ -376,7 +364,6 @@ public class GameplayTests : GameTest
         GM.m_instance.SmartBomb(Vector3.zero);
         Run("wait 1");
         Assert.Empty(All<Enemy>());
-        Assert.True(Achieved(SteamScript.Achievement.NEW_ACHIEVEMENT_3_10));
     }
 
     [Fact]

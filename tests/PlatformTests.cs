@@ -10,12 +10,6 @@ using Xunit;
 
 public class PlatformTests : GameTest
 {
-    static bool Achieved(SteamScript.Achievement id)
-    {
-        object entry = Get<object[]>(SteamScript.m_instance, "m_Achievements").First(a => Get<SteamScript.Achievement>(a, "m_eAchievementID") == id);
-        return Get<bool>(entry, "m_bAchieved");
-    }
-
     // Runs the action with the console captured and returns what was written.
     static string Captured(Action action)
     {
