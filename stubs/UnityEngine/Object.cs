@@ -437,12 +437,6 @@ namespace UnityEngine
             set { m_localPosition = value; }
         }
 
-        public Quaternion localRotation
-        {
-            get { return m_localRotation; }
-            set { m_localRotation = value; }
-        }
-
         public Vector3 position
         {
             get { return m_parent is null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
