@@ -64,7 +64,7 @@ namespace UnityEngine
                 {
                     m_invokes.Remove(invoke);
                     if (invoke.target)
-                        Call(() => invoke.target.GetType().GetMethod(invoke.method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).Invoke(invoke.target, null));
+                        invoke.target.Send(invoke.method);
                 }
             }
             foreach (Coroutine c in m_coroutines.ToArray())
