@@ -107,9 +107,8 @@ public class Settings : MonoBehaviour
 
     public void Revert()
     {
-        SteamScript.m_instance.Save();
-
         m_resolutionIndex = m_resolutionIndexForRevert;
+        UpdateResolutionText();
         
         if (m_fullscreenToggle.isOn != m_fullscreenForRevert)
         {
@@ -117,6 +116,8 @@ public class Settings : MonoBehaviour
         }
 
         SetResolution();
+
+        SteamScript.m_instance.Save();
     }
 
     public void CauseFullscreenToggle()

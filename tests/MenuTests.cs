@@ -154,10 +154,11 @@ public class MenuTests : GameTest
         Run("point Music Volume", "press LeftArrow", "point SFX Volume", "press RightArrow", "press LeftArrow");
         Assert.Equal(0.9f, MusicManager.m_instance.m_music.volume, 3);
         Assert.Equal(0.9f, Get<float>(sfxmanager.m_instance, "m_vol"), 3);
-        Run("click Apply", "point Resolution", "press LeftArrow");
-        Assert.Equal(1280, Screen.width);
+        Run("click Apply", "point Resolution", "press LeftArrow", "click Fullscreen");
+        Assert.Equal((1280, true), (Screen.width, Screen.fullScreen));
         Run("click Back");
         Assert.Equal((1600, 900, false), (Screen.width, Screen.height, Screen.fullScreen));
+        Assert.Equal(("1600x900", 1), (Settings.m_instance.m_resolutionText.text, PlayerPrefs.GetInt("Resolution")));
         SaveData.SaveGameData save = LoadSave();
         Assert.Equal((false, false, true), (save.m_fullscreen, save.m_bloom, save.m_autofire));
     }
