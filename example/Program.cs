@@ -94,6 +94,9 @@ public static class Program
             case "steam" when words[1] == "volume":
                 SteamMusic.SetVolume(float.Parse(words[2], CultureInfo.InvariantCulture));
                 break;
+            case "window":
+                Screen.SetResolution(int.Parse(words[1]), int.Parse(words[2]), Screen.fullScreen);
+                break;
             case "show":
                 Show();
                 break;

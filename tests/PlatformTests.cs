@@ -158,8 +158,7 @@ public class PlatformTests : GameTest
     public void CameraRectFitsSixteenByNineInTheWindow(int w, int h, float x, float y, float width, float height)
     {
         Start("Game");
-        Screen.SetResolution(w, h, false);
-        Run("wait 1");
+        Run("window " + w + " " + h, "wait 1");
         Rect rect = CameraManager.m_instance.m_uiCamera.rect;
         Assert.Equal(new[] { x, y, width, height }, new[] { rect.x, rect.y, rect.width, rect.height }, (a, b) => Math.Abs(a - b) < 1e-4f);
     }
