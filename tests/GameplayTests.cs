@@ -164,6 +164,29 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
+    public void MoveFireAndSpendCoinsCalledFromOutsideActOnTheShip()
+    {
+        StartGame();
+        Play(1);
+        EnemySpawner.m_instance.enabled = false;
+        Player p = Player.m_instance;
+        p.Fire();
+        Assert.Empty(All<Laser>());
+        Set(p, "m_invulnerableTimer", 0f);
+        Set(p, "m_vel", Vector3.zero);
+        p.Move(Vector3.right);
+        Assert.Equal(15f * Time.deltaTime, Get<Vector3>(p, "m_vel").x, 5);
+        p.Fire();
+        Laser shot = Assert.Single(All<Laser>());
+        Assert.Equal(0f, shot.transform.position.x, 4);
+        Assert.Equal(0.2f, shot.transform.position.y, 4);
+        Assert.Equal(1, Get<int>(p, "m_lasersFired"));
+        Set(p, "m_coins", 10);
+        p.SpendCoins(3);
+        Assert.Equal((7, 7, "000007"), (p.GetCoins(), SteamScript.m_instance.GetSaveData().m_coins, TextOf("Coins")));
+    }
+
+    [Fact]
     public void SpawnedEnemiesFadeInTurnToThePlayerFireAndWrap()
     {
         StartGame();

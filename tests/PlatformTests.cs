@@ -50,6 +50,9 @@ public class PlatformTests : GameTest
         Assert.True(music.isPlaying);
         Run("steam volume 0.4", "wait 1");
         Assert.Equal(0.4f, music.volume);
+        SteamScript.m_instance.ChangeVolume(0.7f);
+        Run("wait 1");
+        Assert.Equal((0.7f, 0.7f), (music.volume, SteamScript.m_instance.GetVolume()));
     }
 
     [Fact]
