@@ -248,6 +248,7 @@ public class Enemy : MonoBehaviour
     /// </summary>
     public void Spawn(Vector3 pos, int type)
     {
+        m_onScreen = true;
         m_sr = GetComponent<SpriteRenderer>();
         if (m_sr)
         {
@@ -275,9 +276,9 @@ public class Enemy : MonoBehaviour
 
     bool IsOnScreen(Vector3 pos)
     {
-        // Strict bounds over the box from the world origin to m_viewportToWorld.
-        if (pos.x > 0 && pos.x < m_viewportToWorld.x &&
-            pos.y > 0 && pos.y < m_viewportToWorld.y)
+        // Strict bounds over the view box, from -m_viewportToWorld to m_viewportToWorld.
+        if (pos.x > -m_viewportToWorld.x && pos.x < m_viewportToWorld.x &&
+            pos.y > -m_viewportToWorld.y && pos.y < m_viewportToWorld.y)
             return true;
         return false;
     }
@@ -359,7 +360,7 @@ public class Enemy : MonoBehaviour
                         m_type = (int)EnemyType.Firing;
                     break;
                 default:
-                    int denomd = Random.Range(0, 3);
+                    int denomd = Random.Range(0, 4);
                     if (denomd == 0)
                         m_type = (int)EnemyType.Simple;
                     else if (denomd == 1)
@@ -392,8 +393,7 @@ public class Enemy : MonoBehaviour
                         pos -= transform.up * m_viewportToWorld.x;
                     }
                     while (IsOnScreen(pos));
-                    // Wrapping stays off until ScreenWrap sees the rock within the view
-                    // horizontally and above its top edge.
+                    // Wrapping stays off until ScreenWrap sees the rock within the view.
                     m_onScreen = false;
                     break;
                 case (int)EnemyType.Hunter:
@@ -532,10 +532,10 @@ public class Enemy : MonoBehaviour
 
             if (!m_onScreen)
             {
-                // The latch opens only when viewport x is within 0..1 and y is between 1 and 10,
-                // which is above the top edge.
+                // The latch opens only when viewport x and y are both within 0..1, which is inside
+                // the view.
                 if (viewportPosition.x >= 0 && viewportPosition.x <= 1f &&
-                    viewportPosition.y >= 1f && viewportPosition.y <= 10f)
+                    viewportPosition.y >= 0f && viewportPosition.y <= 1f)
                     m_onScreen = true;
                 return;
             }

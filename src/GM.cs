@@ -71,6 +71,7 @@ public class GM : MonoBehaviour {
     {
         m_enemyHit = 0;
         m_wave = 0;
+        m_laserUpgradeStage = new int[(int)LaserType.Noof];
 
         SetLaser(LaserType.Single);
     }
@@ -120,6 +121,7 @@ public class GM : MonoBehaviour {
                 m_laserUpgradeStage[(int)LaserType.Laser] = 0;
                 m_laserUpgradeStage[(int)LaserType.Radial] = 0;
                 m_laserUpgradeStage[(int)LaserType.Ram] = 0;
+                SetLaserParams();
             }
         }
     }

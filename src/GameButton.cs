@@ -115,6 +115,8 @@ public class GameButton : MonoBehaviour, ISelectHandler, IDeselectHandler, IPoin
 
     bool EnterPressed()
     {
+        if (GameSteamController.m_instance == null)
+            return false;
         return GameSteamController.m_instance.GameFireSelect(true);
     }
 

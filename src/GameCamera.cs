@@ -54,7 +54,7 @@ public class GameCamera : MonoBehaviour
             float xOffset = Mathf.Sin(m_timer) * m_amp * m_flipX;
             float yOffset = Mathf.Sin(m_timer * 1.5f) * m_amp * m_flipY;
             
-            transform.position = new Vector3(xOffset, yOffset, transform.position.z);
+            transform.position = new Vector3(m_defaultPos.x + xOffset, m_defaultPos.y + yOffset, transform.position.z);
 
             if (m_amp <= 0)
             {

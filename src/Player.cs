@@ -76,6 +76,7 @@ public class Player : MonoBehaviour
         m_score = 0;
         HUD.m_instance.SetLives(m_lives);
     
+        CancelInvoke("DropTail");
         Invoke("DropTail", m_trailDropTime);
         HUD.m_instance.SetLives(m_lives);
         HUD.m_instance.SetScore(m_score);
@@ -265,7 +266,7 @@ public class Player : MonoBehaviour
 
         if (InputFire())
         {
-            GM.m_instance.FireLaser(transform.position + transform.up * m_noseOffset, transform.up);
+            Fire();
         }
 
         m_vel = Vector3.Lerp(m_vel, new Vector3(0.0f, 0.0f, 0.0f), m_decay * Time.deltaTime);

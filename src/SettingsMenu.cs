@@ -2,8 +2,8 @@ using UnityEngine;
 
 public class SettingsMenu : MonoBehaviour
 {
-    // Start is called before the first frame update
-    void Start()
+    // OnEnable is called each time the menu is shown
+    void OnEnable()
     {
         Time.timeScale = 0.0f;
 

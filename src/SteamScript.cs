@@ -4,7 +4,7 @@
  * leaderboard lookup. Start loads the save file and the PlayerPrefs counters, then, when Steam is
  * up, chooses between the platform's music player and MusicManager. PostScore and GetScores both
  * use the leaderboard handle that OnLeaderboardFound stores, and downloaded rows are passed on to
- * LeaderboardManager. Coin and kill counters mark entries in the local m_Achievements table once
+ * LeaderboardManager. Coin and kill counters set their Steam stats and unlock achievements once
  * they pass their thresholds. Overlay callbacks freeze and restore Time.timeScale, and music
  * callbacks keep MusicManager in step with the platform player.
  */
@@ -204,6 +204,9 @@ public class SteamScript : MonoBehaviour
 	public void Save()
 	{
 		m_saveInfo.Save();
+		// The stats set since the last store go up to Steam with the save.
+		if (m_initialisedOk)
+			StoreStats();
 	}	
 	
 	// Use this for initialization
@@ -338,6 +341,8 @@ public class SteamScript : MonoBehaviour
 		// Each coin updates the same PlayerPrefs key that Start reads back.
 		m_coinsCollected++;
 		PlayerPrefs.SetInt("coinscollected", m_coinsCollected);
+		if (m_initialisedOk)
+			SteamUserStats.SetStat("Coins Collected", m_coinsCollected);
 		// This check runs again for every coin past 1000. UnlockAchievement skips entries already
 		// achieved, so the repeats change nothing.
 		if(m_coinsCollected >= 1000)
@@ -348,6 +353,8 @@ public class SteamScript : MonoBehaviour
 	public void EnemyDestroyed()
 	{
 		m_enemiesShot++;
+		if (m_initialisedOk)
+			SteamUserStats.SetStat("Enemies Destroyed", m_enemiesShot);
 		// The two thresholds are checked separately, so at 10000 kills both calls run, and the
 		// first one is skipped because that entry is already achieved.
 		if(m_enemiesShot >= 5000)
@@ -401,8 +408,14 @@ public class SteamScript : MonoBehaviour
     // Unlock this achievement
     private void UnlockAchievement(Achievement_t achievement)
     {
-        // Only the in-memory entry changes here.
+        // The entry is marked here and, while Steam is up, set and stored on Steam too, so the next
+        // stats callback reads it back as achieved.
         achievement.m_bAchieved = true;
+        if (m_initialisedOk)
+        {
+            SteamUserStats.SetAchievement(achievement.m_eAchievementID.ToString());
+            StoreStats();
+        }
     }
 
     // Achievement compatible method of unlocking an achievement so we can implement it from other scripts
@@ -460,6 +473,9 @@ public class SteamScript : MonoBehaviour
 
     public void GetScores(bool fromUser)
     {
+        if (!m_initialisedOk)
+            return;
+
         Debug.Log("GetScores..");
         // The flag is remembered so OnScoreDownloaded can fall back to the global list when the
         // request around the user returns nothing.

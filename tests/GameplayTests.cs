@@ -390,6 +390,28 @@ public class GameplayTests : GameTest
     }
 
     [Fact]
+    public void RocksComeIntoViewBeforeLeavingAndFragmentsWrapFromWhereTheyBreak()
+    {
+        Ready(1);
+        Enemy fromTop = Spawn(1, 0f, 0f);
+        fromTop.transform.position = new Vector3(3f, 5.5f, 0f);
+        fromTop.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
+        Enemy fromLeft = Spawn(1, 0f, 0f);
+        fromLeft.transform.position = new Vector3(-9.5f, 2f, 0f);
+        fromLeft.transform.rotation = Quaternion.Euler(0f, 0f, -90f);
+        Run("wait 60");
+        Assert.True(fromTop != null && fromTop.transform.position.y < 5f);
+        Run("wait 1200");
+        Assert.True(fromTop == null && fromLeft == null);
+        EnemySpawner.m_instance.SpawnRock(new Vector3(3f, 6f, 0f), 1);
+        Enemy[] parts = All<Enemy>();
+        foreach (Enemy part in parts)
+            part.transform.rotation = Quaternion.identity;
+        Run("wait 2");
+        Assert.All(parts, part => Assert.InRange(part.transform.position.y, -5f, 5f));
+    }
+
+    [Fact]
     public void SpawnIntervalFollowsTheWave()
     {
         StartGame();

@@ -66,7 +66,9 @@ public class MenuTests : GameTest
             Assert.True(menus.m_mainMenu.activeSelf);
             Assert.Equal(1, menus.ScreensInStack());
         }
-        Run("click Exit", "wait 1");
+        Run("click Settings");
+        Assert.Equal(0f, Time.timeScale);
+        Run("click Back", "click Exit", "wait 1");
         float time = Time.time;
         Run("wait 5");
         Assert.Equal(time, Time.time);
@@ -107,6 +109,10 @@ public class MenuTests : GameTest
         Assert.Empty(Object.FindObjectsOfType<Enemy>());
         Assert.Null(GameObject.Find("Star(Clone)"));
         Assert.Equal(0, GM.m_instance.GetWave());
+        int trails = Object.FindObjectsOfType<Trail>().Length;
+        Play(1);
+        Run("wait 120");
+        Assert.Equal(trails, Object.FindObjectsOfType<Trail>().Length);
     }
 
     [Fact]

@@ -135,6 +135,10 @@ public class PlatformTests : GameTest
         Assert.False(Achieved(SteamScript.Achievement.NEW_ACHIEVEMENT_3_10));
         steam.EnemyDestroyed();
         Assert.True(Achieved(SteamScript.Achievement.NEW_ACHIEVEMENT_3_10));
+        SteamUserStats.RequestCurrentStats();
+        Run("wait 1");
+        Assert.True(Achieved(SteamScript.Achievement.NEW_ACHIEVEMENT_3_0) && Achieved(SteamScript.Achievement.NEW_ACHIEVEMENT_3_10));
+        Assert.Equal((10000, 1000), (steam.m_enemiesShot, Get<int>(steam, "m_coinsCollected")));
     }
 
     [Fact]

@@ -382,7 +382,7 @@ namespace Steamworks
             return SteamAPI.Post(new UserStatsStored_t { m_nGameID = GameID(), m_eResult = EResult.k_EResultOK });
         }
 
-        // Host hooks (real Steamworks names) that fill the stats store.
+        // The game sets achievements and stats here; the host may fill the store through them too.
         public static bool SetAchievement(string name)
         {
             s_achievements[name] = true;

@@ -383,6 +383,12 @@ namespace UnityEngine
             PlayerLoop.m_invokes.Add((this, methodName, Time.time + time));
         }
 
+        // Drops this script's pending calls of that name.
+        public void CancelInvoke(string methodName)
+        {
+            PlayerLoop.m_invokes.RemoveAll(invoke => invoke.target == this && invoke.method == methodName);
+        }
+
         // Runs to the first yield now, then on each frame: after null, or once an AsyncOperation is done.
         public Coroutine StartCoroutine(IEnumerator routine)
         {
