@@ -287,15 +287,15 @@ public class GM : MonoBehaviour {
             //centre shot on the base and top stage
             if (stage == 0 || stage == 2)
             {
-                Laser laser1 = Instantiate(m_laserPrefab) as Laser;
+                Laser laser1 = Instantiate(m_laserPrefab);
                 laser1.Fire(frm, dir);
             }
 
             //side shots once upgraded
             if (stage > 0)
             {
-                Laser laser2 = Instantiate(m_laserPrefab) as Laser;
-                Laser laser3 = Instantiate(m_laserPrefab) as Laser;
+                Laser laser2 = Instantiate(m_laserPrefab);
+                Laser laser3 = Instantiate(m_laserPrefab);
 
                 laser2.Fire(frm + Player.m_instance.transform.right * offset, dir);
                 laser3.Fire(frm - Player.m_instance.transform.right * offset, dir);
@@ -319,7 +319,7 @@ public class GM : MonoBehaviour {
             if (stage == 2)
                 sfxmanager.m_instance.Play(sfxmanager.SFX.playerlaser3_c);
 
-            Laser laser1 = Instantiate(m_laserPrefab) as Laser;
+            Laser laser1 = Instantiate(m_laserPrefab);
             laser1.Fire(frm, dir);
         }
     }
@@ -370,7 +370,7 @@ public class GM : MonoBehaviour {
                         continue;
                 }
                 
-                Laser laser = Instantiate(m_laserPrefab) as Laser;
+                Laser laser = Instantiate(m_laserPrefab);
                 
                 float ang = Mathf.Atan2(dir.x, dir.y);
                 ang += Mathf.Deg2Rad * i * offset;
@@ -401,7 +401,7 @@ public class GM : MonoBehaviour {
             if (stage == 2)
                 sfxmanager.m_instance.Play(sfxmanager.SFX.playerlaser3_c);
             
-            Laser laser1 = Instantiate(m_laserPrefab) as Laser;
+            Laser laser1 = Instantiate(m_laserPrefab);
             laser1.Fire(frm, dir);
         }
     }
@@ -415,7 +415,7 @@ public class GM : MonoBehaviour {
         {
             ang += ang_offset;
             Vector3 newDir = new Vector3(Mathf.Sin(ang), Mathf.Cos(ang));
-            Laser laser = Instantiate(m_laserPrefab) as Laser;
+            Laser laser = Instantiate(m_laserPrefab);
 
             laser.Fire(frm, newDir, LaserType.Burst);
         }
@@ -437,7 +437,7 @@ public class GM : MonoBehaviour {
             if (stage == 2)
                 sfxmanager.m_instance.Play(sfxmanager.SFX.playerlaser3_c);
             
-            Laser laser1 = Instantiate(m_laserPrefab) as Laser;
+            Laser laser1 = Instantiate(m_laserPrefab);
             laser1.Fire(frm, dir);
         }
     }
@@ -474,7 +474,7 @@ public class GM : MonoBehaviour {
             {
                 ang += ang_offset;
                 Vector3 newDir = new Vector3(Mathf.Sin(ang), Mathf.Cos(ang));
-                Laser laser = Instantiate(m_laserPrefab) as Laser;
+                Laser laser = Instantiate(m_laserPrefab);
 
                 laser.Fire(frm, newDir);
             }
@@ -496,7 +496,7 @@ public class GM : MonoBehaviour {
             if (stage == 2)
                 sfxmanager.m_instance.Play(sfxmanager.SFX.playerlaser3_c);
 
-            Laser laser1 = Instantiate(m_laserPrefab) as Laser;
+            Laser laser1 = Instantiate(m_laserPrefab);
             laser1.Fire(frm, dir);
         }
     }
@@ -545,7 +545,7 @@ public class GM : MonoBehaviour {
 
     public void AddPickup(Vector3 pos, Vector3 moveAmout)
     {
-        Pickup pickup = Instantiate(m_pickupPrefab) as Pickup;
+        Pickup pickup = Instantiate(m_pickupPrefab);
         pickup.Spawn(pos, moveAmout);
     }
 
