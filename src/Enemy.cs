@@ -124,7 +124,7 @@ public class Enemy : MonoBehaviour
 
     void PushAway()
     {
-        Vector3 centoid = Vector3.zero;
+        Vector3 centroid = Vector3.zero;
         int denominator = 0;
         Enemy[] enemies = FindObjectsOfType<Enemy>();
         foreach (var enemy in enemies)
@@ -132,15 +132,15 @@ public class Enemy : MonoBehaviour
             if (enemy == this)
                 continue;
 
-            centoid += enemy.transform.position;
+            centroid += enemy.transform.position;
             denominator++;
         }
 
         if (denominator > 0)
         {
-            centoid /= denominator;
+            centroid /= denominator;
 
-            Vector3 diff = transform.position - centoid;
+            Vector3 diff = transform.position - centroid;
             diff = diff.normalized;
             transform.position += diff * Time.deltaTime * m_pushSpeed;
         }
@@ -305,17 +305,17 @@ public class Enemy : MonoBehaviour
                 case 3:
                     // Random.Range with ints excludes the upper bound, so (0, 2) gives 0 or 1 with
                     // even odds.
-                    int denom3 = Random.Range(0, 2);
-                    if (denom3 == 0)
+                    int choice3 = Random.Range(0, 2);
+                    if (choice3 == 0)
                         m_type = (int)EnemyType.Simple;
-                    else if (denom3 == 1)
+                    else if (choice3 == 1)
                         m_type = (int)EnemyType.Rock;
                     break;
                 case 4:
-                    int denom4 = Random.Range(0, 2);
-                    if (denom4 == 0)
+                    int choice4 = Random.Range(0, 2);
+                    if (choice4 == 0)
                         m_type = (int)EnemyType.Simple;
-                    else if (denom4 == 1)
+                    else if (choice4 == 1)
                         m_type = (int)EnemyType.Firing;
                     break;
                 case 5:
@@ -325,47 +325,47 @@ public class Enemy : MonoBehaviour
                     m_type = (int)EnemyType.Hunter;
                    break;
                 case 7:
-                    int denom7 = Random.Range(0, 2);
-                    if (denom7 == 0)
+                    int choice7 = Random.Range(0, 2);
+                    if (choice7 == 0)
                         m_type = (int)EnemyType.Simple;
-                    else if (denom7 == 1)
+                    else if (choice7 == 1)
                         m_type = (int)EnemyType.Firing;
                     // After the first pick, one in eight enemies becomes a Saucer instead.
                     if (Random.Range(0, 8) == 0)
                         m_type = (int)EnemyType.Saucer;
                     break;
                 case 8:
-                    int denom8 = Random.Range(0, 3);
-                    if (denom8 == 0)
+                    int choice8 = Random.Range(0, 3);
+                    if (choice8 == 0)
                         m_type = (int)EnemyType.Simple;
-                    else if (denom8 == 1)
+                    else if (choice8 == 1)
                         m_type = (int)EnemyType.FiringFast;
-                    else if (denom8 == 2)
+                    else if (choice8 == 2)
                         m_type = (int)EnemyType.Firing;
                     if (Random.Range(0, 8) == 0)
                         m_type = (int)EnemyType.Saucer;
                     break;
                 case 9:
-                    int denom9 = Random.Range(0, 2);
-                    if (denom9 == 0)
+                    int choice9 = Random.Range(0, 2);
+                    if (choice9 == 0)
                         m_type = (int)EnemyType.Rock;
-                    else if (denom9 == 1)
+                    else if (choice9 == 1)
                         m_type = (int)EnemyType.FiringFast;
                     break;
                 case 10:
-                    int denom10 = Random.Range(0, 2);
-                    if (denom10 == 0)
+                    int choice10 = Random.Range(0, 2);
+                    if (choice10 == 0)
                         m_type = (int)EnemyType.Hunter;
-                    else if (denom10 == 1)
+                    else if (choice10 == 1)
                         m_type = (int)EnemyType.Firing;
                     break;
                 default:
-                    int denomd = Random.Range(0, 4);
-                    if (denomd == 0)
+                    int choiceDefault = Random.Range(0, 4);
+                    if (choiceDefault == 0)
                         m_type = (int)EnemyType.Simple;
-                    else if (denomd == 1)
+                    else if (choiceDefault == 1)
                         m_type = (int)EnemyType.Hunter;
-                    else if (denomd == 2)
+                    else if (choiceDefault == 2)
                         m_type = (int)EnemyType.FiringFast;
                     else
                         m_type = (int)EnemyType.Firing;

@@ -543,10 +543,10 @@ public class GM : MonoBehaviour {
     }
 
 
-    public void AddPickup(Vector3 pos, Vector3 moveAmout)
+    public void AddPickup(Vector3 pos, Vector3 moveAmount)
     {
         Pickup pickup = Instantiate(m_pickupPrefab);
-        pickup.Spawn(pos, moveAmout);
+        pickup.Spawn(pos, moveAmount);
     }
 
 

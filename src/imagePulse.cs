@@ -6,8 +6,8 @@ public class imagePulse : MonoBehaviour {
     Image m_img;
 
     float m_t;
-    float m_a = 0.2f;
-    float m_f = 1f;
+    float m_amplitude = 0.2f;
+    float m_frequency = 1f;
 
     // Use this for initialization
     void Start () {
@@ -17,11 +17,11 @@ public class imagePulse : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 	
-        m_t += Time.deltaTime * m_f;
+        m_t += Time.deltaTime * m_frequency;
 
-        float sin = Mathf.Sin(m_t) * m_a;
-        float diff = 0.8f + sin;
+        float sin = Mathf.Sin(m_t) * m_amplitude;
+        float brightness = 0.8f + sin;
 
-        m_img.color = new Color(diff, diff, diff);
+        m_img.color = new Color(brightness, brightness, brightness);
     }
 }
