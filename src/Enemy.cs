@@ -517,9 +517,9 @@ public class Enemy : MonoBehaviour
             // A Rock splits into two Rock2 (type 1) and a Rock2 into two Rock3 (type 2); a Rock3
             // leaves no fragments.
             if (m_type == (int)EnemyType.Rock)
-                EnemySpawner.m_instance.SpawnRock(transform.position, 1);
+                EnemySpawner.m_instance.SpawnRock(transform.position, (int)EnemyType.Rock2);
             if (m_type == (int)EnemyType.Rock2)
-                EnemySpawner.m_instance.SpawnRock(transform.position, 2);
+                EnemySpawner.m_instance.SpawnRock(transform.position, (int)EnemyType.Rock3);
             Explode();
         }
     }

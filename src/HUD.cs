@@ -31,7 +31,6 @@ public class HUD : MonoBehaviour {
 
     void OnEnable()
     {
-        float res = Screen.height;
     }
 
 
