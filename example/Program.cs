@@ -333,7 +333,7 @@ public static class Program
         menus.m_pauseMenu = Menu(canvas, "Pause Menu", ("Resume", menus.Back), ("Settings", menus.ShowSettings), ("Main menu", menus.ReturnToMenu));
         menus.m_pauseMenu.AddComponent<PauseMenu>();
 
-        GameObject gameOver = menus.m_gameOverMenu = Menu(canvas, "Game Over Menu", ("Play again", menus.ShowShip), ("Main menu", menus.ReturnToMenu));
+        GameObject gameOver = menus.m_gameOverMenu = Menu(canvas, "Game Over Menu", ("Play again", () => { menus.ReturnToMenu(); menus.ShowShip(); }), ("Main menu", menus.ReturnToMenu));
         gameOverDetails details = gameOver.AddComponent<gameOverDetails>();
         details.m_scoretext = Child<Text>(gameOver, "Final Score");
         details.m_text = Child<Text>(gameOver, "Quip");

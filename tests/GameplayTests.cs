@@ -304,6 +304,10 @@ public class GameplayTests : GameTest
         Assert.NotEmpty(TextOf("Quip"));
         Assert.True(File.Exists(save));
         Assert.Equal("> 1 Player 3\n", TextOf("Leaderboard"));
+        Enemy left = Spawn(2, 0f, 3f);
+        Run("click Play again", "click Ship 1", "wait 1");
+        Assert.Equal(0, GM.m_instance.GetWave());
+        Assert.True(left == null);
     }
 
     [Fact]
